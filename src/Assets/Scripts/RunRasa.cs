@@ -13,7 +13,7 @@ public class RunRasa : MonoBehaviour
     private void Start()
     {
         string dataPath = Application.dataPath+ "/StreamingAssets/GameBot/";
-        dataPath = dataPath.Replace('/','\\');
+        dataPath = dataPath.Replace('/', System.IO.Path.DirectorySeparatorChar);
         UnityEngine.Debug.Log("Application" + Application.dataPath + "/StreamingAssets/GameBot/");
         p1.StartInfo.WorkingDirectory = @dataPath;
         p1.StartInfo.FileName = "cmd.exe";
