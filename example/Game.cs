@@ -83,9 +83,12 @@ public static class Game
         Label("ReadyCheck", page, "Loading the bot...");
         GameObject info = Make("Info", canvas, 0, 0);
         Label("About", info.transform, "Type a sentence that the bot recognises as the highlighted intent.");
+        Label("Close", info.transform, "/close");
         info.SetActive(false);
         GameObject exit = Make("ExitPanel", canvas, 0, 0);
         Label("FinalScore", exit.transform, "0");
+        Label("Restart", exit.transform, "/restart");
+        Label("Exit", exit.transform, "/exit");
         exit.SetActive(false);
         GameObject template = Label("TestText", null, "");
         template.transform.localPosition = new Vector3(2000, 0, 0);

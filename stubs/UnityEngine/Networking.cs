@@ -29,7 +29,7 @@ namespace UnityEngine.Networking
 
         async Task Send()
         {
-            var request = new HttpRequestMessage(new HttpMethod(method), url) { Content = new ByteArrayContent(uploadHandler?.data ?? new byte[0]) };
+            var request = new HttpRequestMessage(new HttpMethod(method), url) { Content = new ByteArrayContent(uploadHandler.data) };
             foreach (KeyValuePair<string, string> header in headers)
             {
                 if (!request.Headers.TryAddWithoutValidation(header.Key, header.Value))
