@@ -172,8 +172,7 @@ public static class Game
         {
             lines.Add(text.name + ": " + text.text.Replace("\n", " ").Replace("  ", " "));
         }
-        IEnumerable<Transform> column = Enumerable.Range(0, Intents.childCount).Select(Intents.GetChild);
-        lines.Add("INTENTS: " + string.Join(" | ", column.Select(t => t.GetChild(0).gameObject.activeSelf ? "[" + t.GetComponent<Text>().text + "]" : t.GetComponent<Text>().text)));
+        lines.Add("INTENTS: " + string.Join(" | ", Column().Select(t => t.GetChild(0).gameObject.activeSelf ? "[" + t.GetComponent<Text>().text + "]" : t.GetComponent<Text>().text)));
         Button start = GameObject.Find("Start")?.GetComponent<Button>();
         if (start != null)
         {
@@ -185,5 +184,10 @@ public static class Game
         return string.Join("\n", lines);
     }
 
-    public static Transform Intents => GameObject.Find("INTENTS").transform;
+    // the intents in the column, bottom first
+    public static IEnumerable<Transform> Column()
+    {
+        Transform intents = GameObject.Find("INTENTS").transform;
+        return Enumerable.Range(0, intents.childCount).Select(intents.GetChild);
+    }
 }

@@ -38,7 +38,7 @@ public class BotTests : Play
     public void FirstLandingHighlightsTarget()
     {
         Load();
-        Transform target = Game.Intents.GetChild(0);
+        Transform target = Game.Column().First();
         Assert.Equal(target.GetComponent<Text>().text, Target());
         Assert.Equal(Color.cyan, target.GetComponent<Text>().color);
         Assert.NotNull(target.GetComponent<Outline>());

@@ -53,10 +53,9 @@ public class Play : IDisposable
 
     protected static string TextOf(string name) => GameObject.Find(name)?.GetComponent<Text>().text;
 
-    protected static string[] Column() => Enumerable.Range(0, Game.Intents.childCount).Select(i => Game.Intents.GetChild(i).GetComponent<Text>().text).ToArray();
+    protected static string[] Column() => Game.Column().Select(t => t.GetComponent<Text>().text).ToArray();
 
-    protected static string Target() => Enumerable.Range(0, Game.Intents.childCount).Select(Game.Intents.GetChild)
-        .Where(t => t.GetChild(0).gameObject.activeSelf).Select(t => t.GetComponent<Text>().text).SingleOrDefault();
+    protected static string Target() => Game.Column().Where(t => t.GetChild(0).gameObject.activeSelf).Select(t => t.GetComponent<Text>().text).SingleOrDefault();
 
     protected static void Load() => Until(() => GameObject.Find("Start").GetComponent<Button>().interactable);
 
