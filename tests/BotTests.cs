@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -97,16 +98,27 @@ public class BotTests : Play
     }
 
     [Fact]
-    public void DropsResumeAfterFourthRightAnswer()
+    public void DropsResumeAfterFourthRightAnswerUntilEveryIntentIsAnswered()
     {
         Load();
         Game.Command("/start");
+        HashSet<string> seen = new HashSet<string>(Column());
         Answer(3);
         Run(4);
         Assert.Equal(5, Column().Length);
         Answer(1);
         Run(4.5f);
         Assert.Equal(6, Column().Length);
+        Until(() =>
+        {
+            if (Column().Length > 2 || log.ToString().Contains("Game Over Rasa Test") && Column().Length > 0)
+            {
+                Answer(1);
+            }
+            seen.UnionWith(Column());
+            return GameObject.Find("ExitPanel") != null;
+        });
+        Assert.Equal(20, seen.Count);
     }
 
     void Overflow()
@@ -141,10 +153,15 @@ public class BotTests : Play
     }
 
     [Fact]
-    public void DownArrowStopsBot()
+    public void DownArrowStopsBotAndLaterAnswersGetNoVerdict()
     {
         Load();
+        Game.Command("/start");
         Game.Command("/down");
         Until(() => !Bot());
+        Game.Command(Example(Target()));
+        Until(() => log.ToString().Contains("Second Attempt"));
+        Assert.False(Red());
+        Assert.Equal("0", TextOf("Score"));
     }
 }

@@ -58,10 +58,11 @@ public class SceneTests : Play
     [Fact]
     public void SceneryMovesAndLogs()
     {
+        GameObject.Find("Falling").GetComponent<Rigidbody2D>().mass = 2;
         float background = GameObject.Find("Background").transform.position.y;
         Run(4);
         Assert.True(GameObject.Find("Background").transform.position.y > background, "wrapped up");
-        Assert.InRange(GameObject.Find("Falling").transform.position.y, -1000, -9.81f * 4 * 4 / 2 - 1);
+        Assert.InRange(GameObject.Find("Falling").transform.position.y, -9.81f * 2 * 4.5f * 4.5f / 2, -9.81f * 2 * 4 * 4 / 2);
         Assert.Equal(Mathf.PingPong(Time.time, 0.5f), GameObject.Find("Quad").GetComponent<Renderer>().material.GetFloat("_WireframeThickness"));
         string log = this.log.ToString();
         Assert.Contains("Inside", log);

@@ -86,6 +86,7 @@ public class RasaTest : MonoBehaviour
         {
           
             Debug.Log(e);
+            obj = null;
             Debug.Log("Second Attempt");
             Invoke("ReInitiate", 20f);
 
@@ -157,7 +158,7 @@ public class RasaTest : MonoBehaviour
 
     void InvokeIntents()
     {
-        if (invoke == 8)
+        if (invoke == 8 && !AllIntentsLoaded)
         {
             var ready = GameObject.Find("ReadyCheck").GetComponent<Text>();
             ready.text = "Bot Loaded Successfully \n Press Play";
@@ -300,6 +301,10 @@ public class RasaTest : MonoBehaviour
                 }
             }
 
+            if (Intentresult.Contains(match) && Intentresult.IndexOf(match) < invoke)
+            {
+                invoke = invoke - 1;
+            }
             Intentresult.Remove(match);
 
             startIntentDrops = startIntentDrops + 1;
@@ -311,7 +316,6 @@ public class RasaTest : MonoBehaviour
             if (Intentresult.Count() == 0)
             {
                 Debug.Log("GameOver");
-                return;
             }
 
 
@@ -448,7 +452,6 @@ public class RasaTest : MonoBehaviour
 
         if (startIntentDrops == 4 && DropIntents)
         {
-            invoke = invoke + 1;
             InvokeRepeating("InvokeIntents", 1f, 3f);
             DropIntents = false;
         }

@@ -143,7 +143,7 @@ namespace UnityEngine
             BoxCollider2D[] boxes = Object.FindObjectsOfType<BoxCollider2D>();
             foreach (Rigidbody2D body in Object.FindObjectsOfType<Rigidbody2D>())
             {
-                body.velocity += (new Vector2(0, -9.81f * body.gravityScale) + body.force * (1 / body.mass)) * dt;
+                body.velocity += (Physics2D.gravity * body.gravityScale + body.force * (1 / body.mass)) * dt;
                 body.force = new Vector2(0, 0);
                 body.transform.position += (Vector3)(body.velocity * dt);
                 BoxCollider2D box = body.GetComponent<BoxCollider2D>();
@@ -208,6 +208,11 @@ namespace UnityEngine
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
             Object.FindObjectsOfType<Collider>().Where(c => (c.transform.position - position).magnitude <= radius).ToArray();
+    }
+
+    public static class Physics2D
+    {
+        public static Vector2 gravity = new Vector2(0, -9.81f);
     }
 
     public class WaitForSeconds

@@ -17,7 +17,7 @@ public class Test : MonoBehaviour
         rigidbody = GetComponent<Rigidbody2D>();
         if (useGravity)
         {
-            rigidbody.AddForce(Physics.gravity * (rigidbody.mass * rigidbody.mass));
+            rigidbody.AddForce(Physics2D.gravity * rigidbody.mass);
         }
     }
 }
