@@ -13,7 +13,7 @@ public class Intro : MonoBehaviour
 
     public void StartingPage()// Start Button
     {
-        bt.GetComponent<Transform>().gameObject.SetActive(false);
+        bt.SetActive(false);
         var inputfield = GameObject.Find("UserInput");
         inputfield.GetComponent<InputField>().interactable = true;
         inputfield.GetComponent<InputField>().ActivateInputField();

@@ -24,7 +24,7 @@ public class RasaTest : MonoBehaviour
     float lerpValue, measureTime;
     bool toRed, toGreen, startTime, DropIntents, RunOnce = true, AnimateText, AllIntentsLoaded, animateIncre;
     string SafeToRemoveMatchedName;
-    List<Newtonsoft.Json.Linq.JObject> obj;
+    List<JObject> obj;
     void Start()
     {
         GameObject[] objs = Resources.FindObjectsOfTypeAll<GameObject>();
@@ -71,8 +71,8 @@ public class RasaTest : MonoBehaviour
         string postData = "{\"sender\":\"Rasa\",\"message\":" + JsonConvert.ToString(message) + "}";
         UnityWebRequest uwr = new UnityWebRequest(uri, "POST");
         byte[] jsonToSend = new UTF8Encoding().GetBytes(postData);
-        uwr.uploadHandler = (UploadHandler)new UploadHandlerRaw(jsonToSend);
-        uwr.downloadHandler = (DownloadHandler)new DownloadHandlerBuffer();
+        uwr.uploadHandler = new UploadHandlerRaw(jsonToSend);
+        uwr.downloadHandler = new DownloadHandlerBuffer();
         uwr.SetRequestHeader("Content-Type", "application/json");
         yield return uwr.SendWebRequest();
 
@@ -81,7 +81,7 @@ public class RasaTest : MonoBehaviour
             Debug.Log("Error While Sending: " + uwr.error);
         }
 
-        try{obj = JsonConvert.DeserializeObject<JArray>(uwr.downloadHandler.text.ToString()).ToObject<List<JObject>>();}
+        try{obj = JsonConvert.DeserializeObject<JArray>(uwr.downloadHandler.text).ToObject<List<JObject>>();}
         catch (Exception e)
         {
           
@@ -110,7 +110,6 @@ public class RasaTest : MonoBehaviour
     void ReInitiate()
     {
         StartCoroutine(PostRequest("hi", "FillIntents"));
-        return;
     }
 
     void FillIntents(List<JObject> re)
@@ -173,12 +172,12 @@ public class RasaTest : MonoBehaviour
             Debug.Log("Game Over Rasa Test");
             return;
         }
-        GameObject test = Instantiate(Text) as GameObject;
+        GameObject test = Instantiate(Text);
         test.AddComponent<BoxCollider2D>();
         test.AddComponent<Rigidbody2D>().gravityScale = 10;
         GameObject mainPanel = GameObject.Find("MainPanel");
         GameObject panel = GameObject.Find("INTENTS");
-        test.transform.SetParent(mainPanel.transform.GetChild(1).transform);
+        test.transform.SetParent(mainPanel.transform.GetChild(1));
         test.transform.localPosition = new Vector2(0, panel.transform.localPosition.y);
         Color32 newCol = new Color32(144, 0, 238, 255);
         test.GetComponent<Text>().color = newCol;

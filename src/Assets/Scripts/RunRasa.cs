@@ -15,7 +15,7 @@ public class RunRasa : MonoBehaviour
         string dataPath = Application.dataPath+ "/StreamingAssets/GameBot/";
         dataPath = dataPath.Replace('/', System.IO.Path.DirectorySeparatorChar);
         UnityEngine.Debug.Log("Application" + Application.dataPath + "/StreamingAssets/GameBot/");
-        p1.StartInfo.WorkingDirectory = @dataPath;
+        p1.StartInfo.WorkingDirectory = dataPath;
         p1.StartInfo.FileName = "cmd.exe";
         p1.StartInfo.UseShellExecute = false;
         p1.StartInfo.RedirectStandardOutput = true;
@@ -26,7 +26,7 @@ public class RunRasa : MonoBehaviour
         p.Add(p1);
 
 
-        p2.StartInfo.WorkingDirectory = @dataPath;
+        p2.StartInfo.WorkingDirectory = dataPath;
         p2.StartInfo.FileName = "cmd.exe";
         p2.StartInfo.UseShellExecute = false;
         p2.StartInfo.RedirectStandardOutput = true;
