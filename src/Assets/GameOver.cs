@@ -6,31 +6,31 @@ public class GameOver : MonoBehaviour
 {
     // Start is called before the first frame update
     GameObject ExitPanel, StartingPage,Info;
-    bool runonce = false;
+    bool infoShown = false;
     void Start()
     {
         GameObject[] objs = Resources.FindObjectsOfTypeAll<GameObject>();
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "ExitPanel")
+            if (objs[i].transform.name == "ExitPanel")
             {
-                ExitPanel = objs[name];
+                ExitPanel = objs[i];
                 break;
             }
         }
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "StartingPage")
+            if (objs[i].transform.name == "StartingPage")
             {
-                StartingPage = objs[name];
+                StartingPage = objs[i];
                 break;
             }
         }
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "Info")
+            if (objs[i].transform.name == "Info")
             {
-                Info = objs[name];
+                Info = objs[i];
                 break;
             }
         }
@@ -65,10 +65,10 @@ public class GameOver : MonoBehaviour
     }
     public void About()
     {
-        if (!runonce)
+        if (!infoShown)
         {
             Info.SetActive(true);
-            runonce = true;
+            infoShown = true;
         }
 
         else
@@ -81,7 +81,7 @@ public class GameOver : MonoBehaviour
     public void AboutClose()
     {
         Info.SetActive(false);
-        runonce = false;      
+        infoShown = false;      
 
     }
     // Update is called once per frame

@@ -4,16 +4,16 @@ using UnityEngine.UI;
 public class Intro : MonoBehaviour
 {
     // Start is called before the first frame update
-    GameObject bt;
+    GameObject startPage;
     void Start()
     {
-        bt = GameObject.Find("StartingPage");
+        startPage = GameObject.Find("StartingPage");
 
     }
 
     public void StartingPage()// Start Button
     {
-        bt.SetActive(false);
+        startPage.SetActive(false);
         var inputfield = GameObject.Find("UserInput");
         inputfield.GetComponent<InputField>().interactable = true;
         inputfield.GetComponent<InputField>().ActivateInputField();
@@ -22,12 +22,12 @@ public class Intro : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        var All = GameObject.Find("Main Camera").GetComponent<RasaTest>();
-        if (All.AllIntents() == true)
+        var rasaTest = GameObject.Find("Main Camera").GetComponent<RasaTest>();
+        if (rasaTest.AllIntents() == true)
         {
-            var LaunchPanel = bt.transform.GetChild(0).GetComponent<Button>();
+            var startButton = startPage.transform.GetChild(0).GetComponent<Button>();
 
-            LaunchPanel.interactable = true;
+            startButton.interactable = true;
         }
 
     }

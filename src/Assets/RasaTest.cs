@@ -14,7 +14,7 @@ using UnityEngine.UI;
 public class RasaTest : MonoBehaviour
 {
     // Start is called before the first frame update
-    GameObject Safe, Text, Score, DisplayScore, ExitPanel, userInput, Explosion, FinalScore, AnimateTextObject;
+    GameObject Safe, TestText, Score, DisplayScore, ExitPanel, userInput, Explosion, FinalScore, AnimateTextObject;
     List<string> Intentresult = new List<string>();
     List<string> IntentRankingList = new List<string>();
     List<KeyValuePair<string, float>> IntentRankingC = new List<KeyValuePair<string, float>>();
@@ -29,20 +29,20 @@ public class RasaTest : MonoBehaviour
     {
         GameObject[] objs = Resources.FindObjectsOfTypeAll<GameObject>();
 
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "DisplayScore")
+            if (objs[i].transform.name == "DisplayScore")
             {
-                DisplayScore = objs[name];
+                DisplayScore = objs[i];
                 break;
             }
         }
 
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "ExitPanel")
+            if (objs[i].transform.name == "ExitPanel")
             {
-                ExitPanel = objs[name];
+                ExitPanel = objs[i];
                 break;
             }
         }
@@ -63,7 +63,7 @@ public class RasaTest : MonoBehaviour
 
     }
 
-    IEnumerator PostRequest(string message, string Intents)
+    IEnumerator PostRequest(string message, string handler)
 
     {
         string uri = "http://localhost:5005/webhooks/rest/webhook";
@@ -94,12 +94,12 @@ public class RasaTest : MonoBehaviour
         if (obj != null)
         {
 
-            if (Intents.Contains("FillIntents"))
+            if (handler.Contains("FillIntents"))
             {
                 FillIntents(obj);
             }
 
-            if (Intents.Contains("IntentRanking"))
+            if (handler.Contains("IntentRanking"))
             {
                 IntentRanking(obj);
             }
@@ -132,20 +132,20 @@ public class RasaTest : MonoBehaviour
 
         GameObject[] objs = Resources.FindObjectsOfTypeAll<GameObject>();
 
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "TestText")
+            if (objs[i].transform.name == "TestText")
             {
-                Text = objs[name];
+                TestText = objs[i];
                 break;
             }
         }
 
-        for (int name = 0; name < objs.Count(); name++)
+        for (int i = 0; i < objs.Count(); i++)
         {
-            if (objs[name].transform.name == "FinalScore")
+            if (objs[i].transform.name == "FinalScore")
             {
-                FinalScore = objs[name];
+                FinalScore = objs[i];
                 break;
             }
         }
@@ -172,21 +172,21 @@ public class RasaTest : MonoBehaviour
             Debug.Log("Game Over Rasa Test");
             return;
         }
-        GameObject test = Instantiate(Text);
-        test.AddComponent<BoxCollider2D>();
-        test.AddComponent<Rigidbody2D>().gravityScale = 10;
+        GameObject intent = Instantiate(TestText);
+        intent.AddComponent<BoxCollider2D>();
+        intent.AddComponent<Rigidbody2D>().gravityScale = 10;
         GameObject mainPanel = GameObject.Find("MainPanel");
         GameObject panel = GameObject.Find("INTENTS");
-        test.transform.SetParent(mainPanel.transform.GetChild(1));
-        test.transform.localPosition = new Vector2(0, panel.transform.localPosition.y);
+        intent.transform.SetParent(mainPanel.transform.GetChild(1));
+        intent.transform.localPosition = new Vector2(0, panel.transform.localPosition.y);
         Color32 newCol = new Color32(144, 0, 238, 255);
-        test.GetComponent<Text>().color = newCol;
-        test.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(692, 28.3f);
-        test.GetComponent<BoxCollider2D>().size = new Vector2(691.5485f, test.GetComponent<RectTransform>().rect.height + 20f);
-        test.GetComponent<Text>().fontSize = 25;
-        test.GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
-        test.transform.localScale = new Vector3(1, 1, 1);
-        test.GetComponent<Text>().text = Intentresult[invoke];
+        intent.GetComponent<Text>().color = newCol;
+        intent.transform.GetComponent<RectTransform>().sizeDelta = new Vector2(692, 28.3f);
+        intent.GetComponent<BoxCollider2D>().size = new Vector2(691.5485f, intent.GetComponent<RectTransform>().rect.height + 20f);
+        intent.GetComponent<Text>().fontSize = 25;
+        intent.GetComponent<Text>().alignment = TextAnchor.MiddleLeft;
+        intent.transform.localScale = new Vector3(1, 1, 1);
+        intent.GetComponent<Text>().text = Intentresult[invoke];
         invoke++;
     }
 
@@ -217,9 +217,9 @@ public class RasaTest : MonoBehaviour
         RemoveIntent();
     }
 
-    void CalculatePoints(float Time)
+    void CalculatePoints(float seconds)
     {
-        string[] Splits = Time.ToString(CultureInfo.InvariantCulture).Split('.');
+        string[] Splits = seconds.ToString(CultureInfo.InvariantCulture).Split('.');
         int converTime = Int32.Parse(Splits[0]);
         if (converTime == 0)
         {
