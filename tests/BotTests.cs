@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The jobs of a round, through the example's scene with the bot started by RunRasa.
+// A round of the game, through the example's scene with the bot started by RunRasa.
 public class BotTests : Play
 {
     [Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The jobs that need no bot, through the example's scene.
+// What the game does without the bot, through the example's scene.
 public class SceneTests : Play
 {
     [Fact]

@@ -486,11 +486,10 @@ public class RasaTest : MonoBehaviour
                 if (text != null)
                 { text.color = new Color(239, 255, 0, 0); }
 
-                var Box = Safe;
-                if (Box != null)
+                if (Safe != null)
                 {
                     Color32 oldCol = new Color32(46, 64, 128, 100);
-                    Box.transform.GetComponent<Image>().color = oldCol;
+                    Safe.transform.GetComponent<Image>().color = oldCol;
                 }
             }
 
